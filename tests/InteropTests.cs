@@ -1,21 +1,13 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
 using DRAVINEX;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 public class InteropTests
 {
-    public InteropTests()
-    {
-        Environment.SetEnvironmentVariable("OBROBEX_DATA", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "quotes.txt"));
-    }
-
     [Fact]
     public void HandlersReceiveTheServersNotificationsThroughTheSinkHelpers()
     {
+        Server.Use("quotes.txt");
         DRAVINEXComClass server = new DRAVINEXComClass();
         List<string> first = new List<string>(), second = new List<string>(), other = new List<string>();
         server.OnSymbID += new IMQSComEvents_OnSymbIDEventHandler(first.Add);

@@ -318,6 +318,23 @@ public class HistoricalDataRetrieval : IService, IDisposable, IBarDataRetrieval
         }
     }
 
+    /// <summary>
+    /// Connects to ObroBex with a new symbol table; DRAVINEXCom_OnConnect then asks for the symbol
+    /// ids.
+    /// </summary>
+    public bool Connect(ServiceConnectOptions connectOptions)
+    {
+        DRAVINEXCom = new DRAVINEXComClass();
+        Symb2ID = new Hashtable();
+        DRAVINEXCom.OnConnect += new IMQSComEvents_OnConnectEventHandler(DRAVINEXCom_OnConnect);
+        DRAVINEXCom.OnSymbID += new IMQSComEvents_OnSymbIDEventHandler(DRAVINEXCom_OnSymbID);
+        DRAVINEXCom.OnHistStart += new IMQSComEvents_OnHistStartEventHandler(DRAVINEXCom_OnHistStart);
+        DRAVINEXCom.OnHistQuoteAsStr += new IMQSComEvents_OnHistQuoteAsStrEventHandler(DRAVINEXCom_OnHistQuoteAsStr);
+        DRAVINEXCom.OnHistEnd += new IMQSComEvents_OnHistEndEventHandler(DRAVINEXCom_OnHistEnd);
+        DRAVINEXCom.ConnectDRAVINEX(BrandID);
+        return true;
+    }
+
     public bool Disconnect()
     {
         // Disconnects using BrandID, which is never assigned in this class.
@@ -377,7 +394,7 @@ public class HistoricalDataRetrieval : IService, IDisposable, IBarDataRetrieval
         }
 
         // Keys are stored upper-cased, so a symbol only matches when symbol.ToString() is already
-        // upper case.
+        // upper case. A symbol that does not match yields an empty list, as another frequency does.
         if (Symb2ID.ContainsKey(symbol.ToString()))
                     
         {
@@ -396,6 +413,10 @@ public class HistoricalDataRetrieval : IService, IDisposable, IBarDataRetrieval
             // The stored server id text must fit in Int16, or Convert throws OverflowException.
             // Frequency is always 1 at this point.
             DRAVINEXCom.GetHistByPeriod( Convert.ToInt16(Symb2ID[symbol.ToString()].ToString()), Convert.ToInt64(idf.TotalSeconds), Convert.ToInt64(idt.TotalSeconds),frequency);
+        }
+        else
+        {
+            return new List<BarData>();
         }
 
         // RetrieveData blocks here until the OnHistEnd callback sets isEoH from another thread,

@@ -202,6 +202,23 @@ public class ZalreVia : IService, IDisposable, ITickRetrieval
         }
     }
 
+    /// <summary>
+    /// Connects to ObroBex with a new symbol table, then asks for the symbol ids.
+    /// </summary>
+    public bool Connect(ServiceConnectOptions connectOptions)
+    {
+        DRAVINEXCom = new DRAVINEXComClass();
+        Symb2ID = new Hashtable();
+        DRAVINEXCom.OnConnect += new IMQSComEvents_OnConnectEventHandler(DRAVINEXCom_OnConnect);
+        DRAVINEXCom.OnSymbID += new IMQSComEvents_OnSymbIDEventHandler(DRAVINEXCom_OnSymbID);
+        DRAVINEXCom.OnRTChangeAsStr += new IMQSComEvents_OnRTChangeAsStrEventHandler(DRAVINEXCom_OnRTChangeAsStr);
+        DRAVINEXCom.OnBidChangeAsStr += new IMQSComEvents_OnBidChangeAsStrEventHandler(DRAVINEXCom_OnBidChangeAsStr);
+        DRAVINEXCom.OnAskChangeAsStr += new IMQSComEvents_OnAskChangeAsStrEventHandler(DRAVINEXCom_OnAskChangeAsStr);
+        DRAVINEXCom.ConnectDRAVINEX(BrandID);
+        DRAVINEXCom.GetSymbID();
+        return true;
+    }
+
     public bool Disconnect()
     {
         DRAVINEXCom.DisconnectDRAVINEX(BrandID);

@@ -9,9 +9,15 @@ namespace RightEdge.Common
     public interface IService
     {
         string ServiceName();
+        bool Connect(ServiceConnectOptions connectOptions);
         bool Disconnect();
         IBarDataRetrieval GetBarDataInterface();
         ITickRetrieval GetTickDataInterface();
+    }
+
+    public enum ServiceConnectOptions
+    {
+        None
     }
 
     public interface IBarDataRetrieval
