@@ -32,6 +32,17 @@ namespace WealthLab.DataProviders.ObroBex
 
 		#endregion
 
+		/// <summary>
+		/// Joins the server's answers to the handlers below.
+		/// </summary>
+		public DRAVINEXStaticProvider()
+		{
+			DRAVINEXComStatic.OnConnect += new IMQSComEvents_OnConnectEventHandler(DRAVINEXComStatic_OnConnect);
+			DRAVINEXComStatic.OnSymbID += new IMQSComEvents_OnSymbIDEventHandler(DRAVINEXComStatic_OnSymbID);
+			DRAVINEXComStatic.OnHistQuoteAsStr += new IMQSComEvents_OnHistQuoteAsStrEventHandler(DRAVINEXComStatic_OnHistQuoteAsStr);
+			DRAVINEXComStatic.OnHistEnd += new IMQSComEvents_OnHistEndEventHandler(DRAVINEXComStatic_OnHistEnd);
+		}
+
 		public bool isDRAVINEX1 = false;
 		void CheckDRAVINEX() {
 			if(System.Diagnostics.Process.GetProcessesByName("ObroBex").Length > 0) {

@@ -33,6 +33,17 @@ namespace WealthLab.DataProviders.ObroBex
         private DRAVINEXStaticProvider _staticProvider;
 		#endregion
 
+		/// <summary>
+		/// Joins the server's answers to the handlers below.
+		/// </summary>
+		public DRAVINEXStrDataProvider()
+		{
+			DRAVINEXCom.OnConnect += new IMQSComEvents_OnConnectEventHandler(DRAVINEXCom_OnConnect);
+			DRAVINEXCom.OnDisconnect += new IMQSComEvents_OnDisconnectEventHandler(DRAVINEXCom_OnDisconnect);
+			DRAVINEXCom.OnSymbID += new IMQSComEvents_OnSymbIDEventHandler(DRAVINEXCom_OnSymbID);
+			DRAVINEXCom.OnRTChangeAsStr += new IMQSComEvents_OnRTChangeAsStrEventHandler(DRAVINEXCom_OnRTChangeAsStr);
+		}
+
 		#region Checks
         public bool isDRAVINEX1 = false;
         void CheckDRAVINEX() {

@@ -12,6 +12,19 @@ namespace WealthLab.DataProviders.ObroBex
         public List<String> DRAVINEXSymbolsList;
 
         /// <summary>
+        /// Builds the controls, then connects as "WL5-Symbols": the server's symbol rows fill the
+        /// list, and its END row closes that connection again.
+        /// </summary>
+        public DRAVINEXWizardPageStart()
+        {
+            InitializeComponent();
+            DRAVINEXCom = new DRAVINEXComClass();
+            DRAVINEXCom.OnConnect += new IMQSComEvents_OnConnectEventHandler(DRAVINEXCom_OnConnect);
+            DRAVINEXCom.OnSymbID += new IMQSComEvents_OnSymbIDEventHandler(DRAVINEXCom_OnSymbID);
+            DRAVINEXCom.ConnectDRAVINEX("WL5-Symbols");
+        }
+
+        /// <summary>
         /// Replaces the list on each call, keeping checked items in list order; empty when none are
         /// checked.
         /// </summary>

@@ -147,7 +147,7 @@ namespace WealthLab
 
         /// <summary>
         /// The host's subscription: the provider's Subscribe, then each quote it updates for the
-        /// symbol goes to the receiver, until UnSubscribeQuotes.
+        /// symbol goes to the receiver.
         /// </summary>
         public void SubscribeQuotes(string symbol, Action<Quote> receiver)
         {
@@ -156,11 +156,13 @@ namespace WealthLab
             Subscribe(symbol);
         }
 
+        /// <summary>
+        /// The provider's UnSubscribe. Any quote it still updates for the symbol still goes to
+        /// the receiver, so that it shows.
+        /// </summary>
         public void UnSubscribeQuotes(string symbol)
         {
             UnSubscribe(symbol);
-            lock (receivers)
-                receivers.Remove(symbol);
         }
 
         protected void UpdateQuote(Quote quote)
