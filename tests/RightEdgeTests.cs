@@ -7,8 +7,8 @@ using Xunit;
 
 public class RightEdgeTests
 {
-    [Fact]
-    public void HistoryGivesTheServersOneMinuteBarsInRange()
+    [Fact, CommaDecimals]
+    public void HistoryGivesTheServersBarsOfTheAskedMinutesInRange()
     {
         Server.Use("quotes.txt");
         IService service = new HistoricalDataRetrieval();
@@ -20,7 +20,10 @@ public class RightEdgeTests
         Assert.Equal(new[] { new DateTime(2000, 1, 1, 0, 1, 0), new DateTime(2000, 1, 1, 0, 2, 0) }, bars.Select(bar => bar.BarStartTime));
         Assert.Equal(new[] { 1.55, 1.7, 1.5, 1.65 }, new[] { bars[0].Open, bars[0].High, bars[0].Low, bars[0].Close });
         Assert.Equal(2000UL, bars[0].Volume);
-        Assert.Empty(history.RetrieveData(new Symbol("ABC"), 5, DateTime.MinValue, DateTime.MinValue, BarConstructionType.Default));
+        BarData fiveMinutes = history.RetrieveData(new Symbol("abc"), 5, DateTime.MinValue, DateTime.MinValue, BarConstructionType.Default).Single();
+        Assert.Equal(new DateTime(2000, 1, 1), fiveMinutes.BarStartTime);
+        Assert.Equal(new[] { 1.5, 1.7, 1.4, 1.62 }, new[] { fiveMinutes.Open, fiveMinutes.High, fiveMinutes.Low, fiveMinutes.Close });
+        Assert.Equal(4500UL, fiveMinutes.Volume);
         Assert.Empty(history.RetrieveData(new Symbol("XYZ"), 1, DateTime.MinValue, DateTime.MinValue, BarConstructionType.Default));
     }
 

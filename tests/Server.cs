@@ -1,9 +1,12 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using Xunit;
+using Xunit.Sdk;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
@@ -55,5 +58,27 @@ static class Server
             closer.Start();
             action();
         }
+    }
+}
+
+/// <summary>
+/// Runs a test in a culture whose decimal separator is a comma, on the test's thread and on the
+/// threads that the quote server's timers call back on.
+/// </summary>
+sealed class CommaDecimalsAttribute : BeforeAfterTestAttribute
+{
+    private CultureInfo culture, defaultCulture;
+
+    public override void Before(MethodInfo methodUnderTest)
+    {
+        culture = Thread.CurrentThread.CurrentCulture;
+        defaultCulture = CultureInfo.DefaultThreadCurrentCulture;
+        CultureInfo.DefaultThreadCurrentCulture = Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+    }
+
+    public override void After(MethodInfo methodUnderTest)
+    {
+        Thread.CurrentThread.CurrentCulture = culture;
+        CultureInfo.DefaultThreadCurrentCulture = defaultCulture;
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Windows.Forms;
 using DRAVINEX;
 using RightEdge.Common;
@@ -381,8 +382,9 @@ public class HistoricalDataRetrieval : IService, IDisposable, IBarDataRetrieval
     /// <returns></returns>
     public List<BarData> RetrieveData(Symbol symbol, int frequency, DateTime startDate, DateTime endDate, BarConstructionType barConstruction)
     {
-        // Only one-minute bars are fetched. Every other listed frequency yields an empty list.
-        if (frequency != 1)
+        // Only the listed frequencies are fetched, as bars of that many minutes. Any other yields an
+        // empty list.
+        if (!GetAvailableFrequencies().Contains(frequency))
         {
             return new List<BarData>();
         }
@@ -393,9 +395,9 @@ public class HistoricalDataRetrieval : IService, IDisposable, IBarDataRetrieval
             startDate = new DateTime(2000, 1, 1);
         }
 
-        // Keys are stored upper-cased, so a symbol only matches when symbol.ToString() is already
-        // upper case. A symbol that does not match yields an empty list, as another frequency does.
-        if (Symb2ID.ContainsKey(symbol.ToString()))
+        // Keys are stored upper-cased, so the symbol is looked up upper-cased. A symbol that is not
+        // in the table yields an empty list, as an unlisted frequency does.
+        if (Symb2ID.ContainsKey(symbol.ToString().ToUpper()))
                     
         {
             // A fresh list is made for each request. The quote callbacks append to whatever Hbars
@@ -408,11 +410,11 @@ public class HistoricalDataRetrieval : IService, IDisposable, IBarDataRetrieval
             // Whole seconds since 1970-01-01, ignoring DateTimeKind. For example, a start of
             // 2000-01-01 gives 946684800.
             TimeSpan idf = startDate - new DateTime(1970, 1, 1, 0, 0, 0);
-            // The end of the range is always the current UTC time, and endDate is never used.
-            TimeSpan idt = now - new DateTime(1970, 1, 1, 0, 0, 0);
+            // The end of the range is endDate, or the current UTC time when no end date is given.
+            TimeSpan idt = (endDate == DateTime.MinValue ? now : endDate) - new DateTime(1970, 1, 1, 0, 0, 0);
             // The stored server id text must fit in Int16, or Convert throws OverflowException.
-            // Frequency is always 1 at this point.
-            DRAVINEXCom.GetHistByPeriod( Convert.ToInt16(Symb2ID[symbol.ToString()].ToString()), Convert.ToInt64(idf.TotalSeconds), Convert.ToInt64(idt.TotalSeconds),frequency);
+            // The frequency goes as the compression, the bar length in minutes.
+            DRAVINEXCom.GetHistByPeriod( Convert.ToInt16(Symb2ID[symbol.ToString().ToUpper()].ToString()), Convert.ToInt64(idf.TotalSeconds), Convert.ToInt64(idt.TotalSeconds),frequency);
         }
         else
         {
@@ -439,17 +441,17 @@ public class HistoricalDataRetrieval : IService, IDisposable, IBarDataRetrieval
     private void DRAVINEXCom_OnHistQuoteAsStr(String HiStr)
     {
         // '|' characters are removed before splitting on ';'. Field positions follow the layout
-        // listed below.
+        // listed below. Prices are read with '.' as the decimal point, whatever the culture.
         string hstr1 = HiStr.Replace("|","");
         string[] curBar = hstr1.Split(';');
         
         BarData lBar = new BarData();
         //SymbID[0], HiQuoteType[1], Timestamp[2], mtiOpen[3], mtiHigh[4], mtiLow[5], mtiClose[6], mtiVolume[7], (mtiInsertDate)[8], (mtiFlags)[9], (mtiSessionStart)[10]
         lBar.BarStartTime = conv_Timestamp2Date(Convert.ToInt64(curBar[2]));
-        lBar.Open = Convert.ToDouble(curBar[3]);
-        lBar.High = Convert.ToDouble(curBar[4]);
-        lBar.Low = Convert.ToDouble(curBar[5]);
-        lBar.Close = Convert.ToDouble(curBar[6]);
+        lBar.Open = Convert.ToDouble(curBar[3], CultureInfo.InvariantCulture);
+        lBar.High = Convert.ToDouble(curBar[4], CultureInfo.InvariantCulture);
+        lBar.Low = Convert.ToDouble(curBar[5], CultureInfo.InvariantCulture);
+        lBar.Close = Convert.ToDouble(curBar[6], CultureInfo.InvariantCulture);
         // Volume must be a non-negative integer string, or Convert throws.
         lBar.Volume = Convert.ToUInt64(curBar[7]);
         Hbars.Add(lBar);

@@ -8,6 +8,7 @@ namespace DRAVINEX
 {
     using System;
     using System.Collections.Generic;
+    using System.Globalization;
     using System.IO;
     using System.Linq;
     using System.Runtime.InteropServices;
@@ -85,23 +86,24 @@ namespace DRAVINEX
         }
 
         /// <summary>
-        /// The id's bars whose Unix time (field 2) lies from "from" to "to". Compression is not applied.
+        /// The id's bars of "compression" minutes, built from its 1-minute lines whose Unix time
+        /// (field 2) lies from "from" to "to".
         /// </summary>
         public void GetHistByPeriod(short symbID, long from, long to, int compression)
         {
-            SendHistory(symbID, Bars(symbID).Where(bar =>
+            SendHistory(symbID, Compress(Bars(symbID).Where(bar =>
             {
                 long time = long.Parse(bar.Split(';')[2]);
                 return from <= time && time <= to;
-            }).ToList());
+            }), compression));
         }
 
         /// <summary>
-        /// The id's last "count" bars. Compression is not applied.
+        /// The id's last "count" bars of "compression" minutes.
         /// </summary>
         public void GetHistByLast(short symbID, int count, int compression)
         {
-            List<string> bars = Bars(symbID).ToList();
+            List<string> bars = Compress(Bars(symbID), compression);
             SendHistory(symbID, bars.Skip(Math.Max(0, bars.Count - count)).ToList());
         }
 
@@ -177,6 +179,25 @@ namespace DRAVINEX
         private IEnumerable<string> Bars(short symbID)
         {
             return Records("HIST").Where(bar => bar.Split(';')[0] == symbID.ToString());
+        }
+
+        /// <summary>
+        /// Joins 1-minute lines into bars of "compression" minutes, each starting at a multiple of
+        /// its length: the first open, the highest high, the lowest low, the last close and the
+        /// summed volume. A compression of 1 leaves the lines as they are.
+        /// </summary>
+        private static List<string> Compress(IEnumerable<string> bars, int compression)
+        {
+            if (compression <= 1)
+                return bars.ToList();
+            return bars.Select(bar => bar.Split(';')).GroupBy(fields => long.Parse(fields[2]) / (compression * 60L)).Select(group =>
+            {
+                string[] first = group.First(), last = group.Last();
+                return string.Join(";", first[0], first[1], group.Key * compression * 60L, first[3],
+                    group.OrderByDescending(fields => double.Parse(fields[4], CultureInfo.InvariantCulture)).First()[4],
+                    group.OrderBy(fields => double.Parse(fields[5], CultureInfo.InvariantCulture)).First()[5],
+                    last[6], group.Sum(fields => long.Parse(fields[7])));
+            }).ToList();
         }
 
         private void SendHistory(short symbID, List<string> bars)
