@@ -41,7 +41,7 @@ public class RightEdgeTests
         Assert.Single(history.RetrieveData(new Symbol("ABC"), 1, DateTime.MinValue, DateTime.MinValue, BarConstructionType.Default));
     }
 
-    [Fact]
+    [Fact, CommaDecimals]
     public void WatchedSymbolsGetTradeBidAndAskTicksUntilStopWatching()
     {
         Server.Use("quotes.txt");

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using RightEdge.Common;
 
 using DRAVINEX;
@@ -288,7 +289,8 @@ public class ZalreVia : IService, IDisposable, ITickRetrieval
     }
 
     /// <summary>
-    /// Symbols whose ToString() is not in Symb2ID are skipped, yet the method still returns true.
+    /// Symbols whose upper-cased ToString() is not in Symb2ID are skipped, yet the method still
+    /// returns true.
     /// </summary>
     public bool SetWatchedSymbols(List<Symbol> symbols)
     {
@@ -298,20 +300,20 @@ public class ZalreVia : IService, IDisposable, ITickRetrieval
             // loop through all watched symbols
             foreach (Symbol symbol in symbols)
             {
-                if (Symb2ID.ContainsKey(symbol.ToString()))
+                if (Symb2ID.ContainsKey(symbol.ToString().ToUpper()))
                 {
                     // symbolsMap is keyed by server ID, because the tick handlers only receive the
                     // ID. Re-watching a symbol replaces its entry instead of adding a duplicate.
-                    if (!symbolsMap.ContainsKey(Symb2ID[symbol.ToString()].ToString()))
-                        symbolsMap.Add(Symb2ID[symbol.ToString()].ToString(), symbol);
+                    if (!symbolsMap.ContainsKey(Symb2ID[symbol.ToString().ToUpper()].ToString()))
+                        symbolsMap.Add(Symb2ID[symbol.ToString().ToUpper()].ToString(), symbol);
                     else
                     {
-                        symbolsMap.Remove(Symb2ID[symbol.ToString()].ToString());
-                        symbolsMap.Add(Symb2ID[symbol.ToString()].ToString(), symbol);
+                        symbolsMap.Remove(Symb2ID[symbol.ToString().ToUpper()].ToString());
+                        symbolsMap.Add(Symb2ID[symbol.ToString().ToUpper()].ToString(), symbol);
                     }
 
                     // The ID must fit in a short, or Convert.ToInt16 throws OverflowException.
-                    DRAVINEXCom.AdviseRT(Convert.ToInt16(Symb2ID[symbol.ToString()].ToString()), true, 111);
+                    DRAVINEXCom.AdviseRT(Convert.ToInt16(Symb2ID[symbol.ToString().ToUpper()].ToString()), true, 111);
                 }
             }
         }
@@ -320,7 +322,8 @@ public class ZalreVia : IService, IDisposable, ITickRetrieval
 
     /// <summary>
     /// At least 11 ';'-separated fields are needed. Field 0 holds the ID inside &lt;SI&gt;, field
-    /// 10 the size before &lt;/SI&gt;, field 5 the Unix timestamp.
+    /// 10 the size before &lt;/SI&gt;, field 5 the Unix timestamp. Prices are read with '.' as the
+    /// decimal point, whatever the culture.
     /// </summary>
     private void DRAVINEXCom_OnRTChangeAsStr(string RTStr)
     {
@@ -346,7 +349,7 @@ public class ZalreVia : IService, IDisposable, ITickRetrieval
 
                 for (int x = 0; x < 4; x++)
                 {
-                    tdFormat.price = Convert.ToDouble(tick[x + 6]);
+                    tdFormat.price = Convert.ToDouble(tick[x + 6], CultureInfo.InvariantCulture);
 
                     if (x == 3)
                         tdFormat.size = Convert.ToUInt64(tickKomat);
@@ -364,7 +367,7 @@ public class ZalreVia : IService, IDisposable, ITickRetrieval
                 SymbolTick symbolTickFormat = new SymbolTick();
                 TickData tdFormat = new TickData();
                 tdFormat.time = conv_Timestamp2Date(Convert.ToInt64(tick[5]));
-                tdFormat.price = Convert.ToDouble(tick[9]);
+                tdFormat.price = Convert.ToDouble(tick[9], CultureInfo.InvariantCulture);
                 tdFormat.size = Convert.ToUInt64(tickKomat);
                 tdFormat.tickType = TickType.Trade;
                 symbolTickFormat.symbol = symbolsMap[tickSymbol];
@@ -388,7 +391,7 @@ public class ZalreVia : IService, IDisposable, ITickRetrieval
             SymbolTick symbolTickFormat = new SymbolTick();
             TickData tdFormat = new TickData();
             tdFormat.time = conv_Timestamp2Date(Convert.ToInt64(tick[3]));
-            tdFormat.price = Convert.ToDouble(tick[1]);
+            tdFormat.price = Convert.ToDouble(tick[1], CultureInfo.InvariantCulture);
             tdFormat.size = Convert.ToUInt64(tick[2]);
             tdFormat.tickType = TickType.Bid;
             symbolTickFormat.symbol = symbolsMap[tick[0]];
@@ -411,7 +414,7 @@ public class ZalreVia : IService, IDisposable, ITickRetrieval
             SymbolTick symbolTickFormat = new SymbolTick();
             TickData tdFormat = new TickData();
             tdFormat.time = conv_Timestamp2Date(Convert.ToInt64(tick[3]));
-            tdFormat.price = Convert.ToDouble(tick[1]);
+            tdFormat.price = Convert.ToDouble(tick[1], CultureInfo.InvariantCulture);
             tdFormat.size = Convert.ToUInt64(tick[2]);
             tdFormat.tickType = TickType.Ask;
             symbolTickFormat.symbol = symbolsMap[tick[0]];
