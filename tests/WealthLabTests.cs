@@ -50,16 +50,22 @@ public class WealthLabTests
         Assert.Equal(new[] { "DEF" }, some);
     }
 
-    [Fact]
+    [Fact, CommaDecimals]
     public void RequestDataGivesTheBarsFromTheStartDateOrTheLastOnes()
     {
         Server.Use("quotes.txt");
         StaticDataProvider provider = NewStreamingProvider().GetStaticProvider();
         DataSource ds = provider.CreateDataSource();
 
-        Bars range = provider.RequestData(ds, "ABC", new DateTime(2000, 1, 1, 0, 1, 0), DateTime.MinValue, 0, false);
-        Bars last = provider.RequestData(ds, "ABC", DateTime.MinValue, DateTime.MinValue, 1, false);
+        Bars range = null, last = null;
 
+        string errors = Server.ErrorsOf(() =>
+        {
+            range = provider.RequestData(ds, "ABC", new DateTime(2000, 1, 1, 0, 1, 0), DateTime.MinValue, 0, false);
+            last = provider.RequestData(ds, "ABC", DateTime.MinValue, DateTime.MinValue, 1, false);
+        });
+
+        Assert.Empty(errors);
         Assert.Equal(new[] { new DateTime(2000, 1, 1, 0, 1, 0), new DateTime(2000, 1, 1, 0, 2, 0) }, range.Date);
         Assert.Equal(new[] { 1.55, 1.7, 1.5, 1.65, 2000 }, new[] { range.Open[0], range.High[0], range.Low[0], range.Close[0], range.Volume[0] });
         Assert.Equal(new[] { new DateTime(2000, 1, 1, 0, 2, 0) }, last.Date);
@@ -79,7 +85,7 @@ public class WealthLabTests
         Assert.Equal(new[] { new DateTime(2000, 1, 1) }, bars.Date);
     }
 
-    [Fact]
+    [Fact, CommaDecimals]
     public void SubscribedSymbolsGetQuotesUntilUnSubscribe()
     {
         Server.Use("quotes.txt");
@@ -99,6 +105,8 @@ public class WealthLabTests
         streaming.DisconnectStreaming();
 
         Assert.False(streaming.IsConnected);
+        Assert.Empty(Server.ErrorsOf(() => streaming.ConnectStreaming(new ConnectionStatus())));
+        Assert.True(streaming.IsConnected);
         Assert.Equal(2, got.Count);
         Assert.All(got, quote => Assert.Equal("ABC", quote.Symbol));
         Assert.Equal(new[] { new DateTime(2000, 1, 1, 0, 3, 0), new DateTime(2000, 1, 1, 0, 4, 0) }, got.Select(quote => quote.TimeStamp));

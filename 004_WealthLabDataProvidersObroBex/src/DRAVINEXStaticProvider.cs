@@ -3,6 +3,7 @@ namespace WealthLab.DataProviders.ObroBex
 	using System;
 	using System.Collections.Generic;
 	using System.Drawing;
+	using System.Globalization;
     using System.Reflection;
 	using System.Windows.Forms;
 
@@ -112,7 +113,10 @@ namespace WealthLab.DataProviders.ObroBex
                 string[] names = resAssembly.GetManifestResourceNames();
                 System.IO.Stream stream = resAssembly.GetManifestResourceStream(names[2]);
                 if( null != stream ) {
-                    return new System.Drawing.Bitmap(System.Drawing.Image.FromStream(stream));
+                    // The copy has its own pixels, so the stream and the image are released.
+                    using (stream)
+                    using (System.Drawing.Image image = System.Drawing.Image.FromStream(stream))
+                        return new System.Drawing.Bitmap(image);
                 }
                 return new Bitmap(20, 20);
             }
@@ -151,9 +155,11 @@ namespace WealthLab.DataProviders.ObroBex
 	
 		/// <summary>
 		/// The symbol list requested here arrives row by row through DRAVINEXComStatic_OnSymbID.
+		/// Each request connects again, so the table is emptied first and filled anew.
 		/// </summary>
 		void DRAVINEXComStatic_OnConnect(int ClientID)
 		{
+            Symb2ID.Clear();
             DRAVINEXComStatic.GetSymbID();
         }
 
@@ -175,12 +181,13 @@ namespace WealthLab.DataProviders.ObroBex
 		/// <summary>
 		/// After '|' is stripped, fields 2 to 7 are timestamp, open, high, low, close and volume.
 		/// Fields 0 and 1 are not read. Volume is parsed as unsigned, so a negative value throws.
+		/// Prices are read with '.' as the decimal point, whatever the culture.
 		/// </summary>
 		void DRAVINEXComStatic_OnHistQuoteAsStr(string HiStr)
 		{
 			string s = HiStr.Replace("|","");
 			string[] SplitArr = s.Split(new char[] { ';' });
-			_HBars.Add(conv_Timestamp2Date(Convert.ToInt64(SplitArr[2])),Convert.ToDouble(SplitArr[3]),Convert.ToDouble(SplitArr[4]),Convert.ToDouble(SplitArr[5]),Convert.ToDouble(SplitArr[6]),(double)Convert.ToUInt64(SplitArr[7]));
+			_HBars.Add(conv_Timestamp2Date(Convert.ToInt64(SplitArr[2])),Convert.ToDouble(SplitArr[3],CultureInfo.InvariantCulture),Convert.ToDouble(SplitArr[4],CultureInfo.InvariantCulture),Convert.ToDouble(SplitArr[5],CultureInfo.InvariantCulture),Convert.ToDouble(SplitArr[6],CultureInfo.InvariantCulture),(double)Convert.ToUInt64(SplitArr[7]));
         }
 
 		/// <summary>

@@ -3,6 +3,7 @@ namespace WealthLab.DataProviders.ObroBex
 	using System;
 	using System.Collections.Generic;
 	using System.Drawing;
+	using System.Globalization;
     using System.Reflection;
 
     using WealthLab;
@@ -106,7 +107,10 @@ namespace WealthLab.DataProviders.ObroBex
                 string[] names = resAssembly.GetManifestResourceNames();
                 System.IO.Stream stream = resAssembly.GetManifestResourceStream(names[2]);
                 if (null != stream) {
-                    return new System.Drawing.Bitmap(System.Drawing.Image.FromStream(stream));
+                    // The copy has its own pixels, so the stream and the image are released.
+                    using (stream)
+                    using (System.Drawing.Image image = System.Drawing.Image.FromStream(stream))
+                        return new System.Drawing.Bitmap(image);
                 }
                 return new Bitmap(20, 20);
             }
@@ -131,7 +135,8 @@ namespace WealthLab.DataProviders.ObroBex
 		/// <summary>
 		/// Field 0 is the server id wrapped in &lt;SI&gt;. Field 5 is the timestamp, field 9 the
 		/// price, and field 10 the volume closed by &lt;/SI&gt;. The id maps back to the symbol
-		/// through Symb2ID. RTQuote is one reused instance.
+		/// through Symb2ID. RTQuote is one reused instance. The price is read with '.' as the decimal
+		/// point, whatever the culture.
 		/// </summary>
 		void DRAVINEXCom_OnRTChangeAsStr(string RTStr)
 		{
@@ -140,7 +145,7 @@ namespace WealthLab.DataProviders.ObroBex
             string vol = SplitArr[10].Replace("</SI>","");
             RTQuote.Symbol = Symb2ID[symb].ToString();
             RTQuote.TimeStamp = conv_Timestamp2Date(Convert.ToInt64(SplitArr[5]));
-            RTQuote.Price = Convert.ToDouble(SplitArr[9]);
+            RTQuote.Price = Convert.ToDouble(SplitArr[9],CultureInfo.InvariantCulture);
             // Check for Daily bars in Prev Close Hashtable
             if( Convert.ToDouble(PrevClose[RTQuote.Symbol]) != 0) {
                 RTQuote.PreviousClose = Convert.ToDouble(PrevClose[RTQuote.Symbol]);
@@ -164,7 +169,7 @@ namespace WealthLab.DataProviders.ObroBex
 
 		/// <summary>
 		/// A ClientID of -1 signals a failed connection. The symbol table is only requested after a
-		/// successful one.
+		/// successful one, and then emptied first, as a reconnection delivers the list again.
 		/// </summary>
 		void DRAVINEXCom_OnConnect(int ClientID)
 		{
@@ -173,6 +178,7 @@ namespace WealthLab.DataProviders.ObroBex
                 throw new DRAVINEXException("Could not connect to ObroBex!");
 			} else {
                 isConnected = true;
+				Symb2ID.Clear();
 				DRAVINEXCom.GetSymbID();
 			}
 		}
