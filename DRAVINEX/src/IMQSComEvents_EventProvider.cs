@@ -32,31 +32,13 @@ namespace DRAVINEX {
         /// </summary>
         private void Init() {
             System.Runtime.InteropServices.ComTypes.IConnectionPoint tp = null;
-            System.Guid tmp_guid;
-            // The sixteen bytes form the Guid handed to FindConnectionPoint. Changing any of them
-            // asks the container for a different connection point.
-            byte[] tmp_byte = new byte[16];
-            tmp_byte[0] = ((byte)(150));
-            tmp_byte[1] = ((byte)(138));
-            tmp_byte[2] = ((byte)(198));
-            tmp_byte[3] = ((byte)(29));
-            tmp_byte[4] = ((byte)(221));
-            tmp_byte[5] = ((byte)(73));
-            tmp_byte[6] = ((byte)(78));
-            tmp_byte[7] = ((byte)(69));
-            tmp_byte[8] = ((byte)(158));
-            tmp_byte[9] = ((byte)(12));
-            tmp_byte[10] = ((byte)(162));
-            tmp_byte[11] = ((byte)(222));
-            tmp_byte[12] = ((byte)(49));
-            tmp_byte[13] = ((byte)(234));
-            tmp_byte[14] = ((byte)(53));
-            tmp_byte[15] = ((byte)(73));
-            tmp_guid = new System.Guid(tmp_byte);
+            // The event interface's Guid is handed to FindConnectionPoint. Another Guid asks the
+            // container for a different connection point.
+            System.Guid tmp_guid = typeof(IMQSComEvents).GUID;
             // If the container has no connection point for this Guid, the call throws out of the
             // adding method. m_ConnectionPoint then stays null and the next add tries again.
             this.m_ConnectionPointContainer.FindConnectionPoint(ref tmp_guid, out tp);
-            this.m_ConnectionPoint = ((System.Runtime.InteropServices.ComTypes.IConnectionPoint)(tp));
+            this.m_ConnectionPoint = tp;
             this.m_aEventSinkHelpers = new System.Collections.ArrayList();
         }
         
@@ -80,14 +62,14 @@ namespace DRAVINEX {
                 // Advise registers the helper with the server and returns the cookie that Unadvise
                 // needs later. If Advise throws, the helper is never put in the list, and the
                 // finally block still releases the lock.
-                this.m_ConnectionPoint.Advise(((object)(helper)), out cookie);
+                this.m_ConnectionPoint.Advise(helper, out cookie);
                 // The cookie is stored on the helper because remove finds helpers by delegate and
                 // then needs this cookie to undo exactly this registration.
                 helper.m_dwCookie = cookie;
                 // Only this one delegate field is set on the helper. The remove methods rely on
                 // the other fields staying null to tell which event a helper belongs to.
                 helper.m_OnSymbIDDelegate = handler;
-                this.m_aEventSinkHelpers.Add(((object)(helper)));
+                this.m_aEventSinkHelpers.Add(helper);
             }
             finally {
                 System.Threading.Monitor.Exit(this);
@@ -112,7 +94,7 @@ namespace DRAVINEX {
                         // compares target and method, so a different delegate instance built from
                         // the same method and target still matches.
                         if (((helper.m_OnSymbIDDelegate != null) 
-                                    && (helper.m_OnSymbIDDelegate.Equals(((object)(handler))) == true))) {
+                                    && helper.m_OnSymbIDDelegate.Equals(handler))) {
                             // The loop stops right after RemoveAt. Going on with the stale count
                             // would skip the next item and could index past the end.
                             this.m_aEventSinkHelpers.RemoveAt(index);
@@ -127,7 +109,7 @@ namespace DRAVINEX {
                                 // Releases the runtime wrapper for the connection point and nulls
                                 // both fields, which puts the provider back in its never-used
                                 // state. The next add calls Init and gets a fresh list.
-                                System.Runtime.InteropServices.Marshal.ReleaseComObject(((object)(this.m_ConnectionPoint)));
+                                System.Runtime.InteropServices.Marshal.ReleaseComObject(this.m_ConnectionPoint);
                                 this.m_ConnectionPoint = null;
                                 this.m_aEventSinkHelpers = null;
                                 break;
@@ -153,10 +135,10 @@ namespace DRAVINEX {
                 }
                 IMQSComEvents_SinkHelper helper = new IMQSComEvents_SinkHelper();
                 int cookie = 0;
-                this.m_ConnectionPoint.Advise(((object)(helper)), out cookie);
+                this.m_ConnectionPoint.Advise(helper, out cookie);
                 helper.m_dwCookie = cookie;
                 helper.m_OnSymbPropertiesDelegate = handler;
-                this.m_aEventSinkHelpers.Add(((object)(helper)));
+                this.m_aEventSinkHelpers.Add(helper);
             }
             finally {
                 System.Threading.Monitor.Exit(this);
@@ -176,14 +158,14 @@ namespace DRAVINEX {
                     for (; (index < cnt); index = (index + 1)) {
                         IMQSComEvents_SinkHelper helper = ((IMQSComEvents_SinkHelper)(this.m_aEventSinkHelpers[index]));
                         if (((helper.m_OnSymbPropertiesDelegate != null) 
-                                    && (helper.m_OnSymbPropertiesDelegate.Equals(((object)(handler))) == true))) {
+                                    && helper.m_OnSymbPropertiesDelegate.Equals(handler))) {
                             this.m_aEventSinkHelpers.RemoveAt(index);
                             this.m_ConnectionPoint.Unadvise(helper.m_dwCookie);
                             if ((cnt > 1)) {
                                 break;
                             }
                             else {
-                                System.Runtime.InteropServices.Marshal.ReleaseComObject(((object)(this.m_ConnectionPoint)));
+                                System.Runtime.InteropServices.Marshal.ReleaseComObject(this.m_ConnectionPoint);
                                 this.m_ConnectionPoint = null;
                                 this.m_aEventSinkHelpers = null;
                                 break;
@@ -209,10 +191,10 @@ namespace DRAVINEX {
                 }
                 IMQSComEvents_SinkHelper helper = new IMQSComEvents_SinkHelper();
                 int cookie = 0;
-                this.m_ConnectionPoint.Advise(((object)(helper)), out cookie);
+                this.m_ConnectionPoint.Advise(helper, out cookie);
                 helper.m_dwCookie = cookie;
                 helper.m_OnUTCDiffDelegate = handler;
-                this.m_aEventSinkHelpers.Add(((object)(helper)));
+                this.m_aEventSinkHelpers.Add(helper);
             }
             finally {
                 System.Threading.Monitor.Exit(this);
@@ -232,14 +214,14 @@ namespace DRAVINEX {
                     for (; (index < cnt); index = (index + 1)) {
                         IMQSComEvents_SinkHelper helper = ((IMQSComEvents_SinkHelper)(this.m_aEventSinkHelpers[index]));
                         if (((helper.m_OnUTCDiffDelegate != null) 
-                                    && (helper.m_OnUTCDiffDelegate.Equals(((object)(handler))) == true))) {
+                                    && helper.m_OnUTCDiffDelegate.Equals(handler))) {
                             this.m_aEventSinkHelpers.RemoveAt(index);
                             this.m_ConnectionPoint.Unadvise(helper.m_dwCookie);
                             if ((cnt > 1)) {
                                 break;
                             }
                             else {
-                                System.Runtime.InteropServices.Marshal.ReleaseComObject(((object)(this.m_ConnectionPoint)));
+                                System.Runtime.InteropServices.Marshal.ReleaseComObject(this.m_ConnectionPoint);
                                 this.m_ConnectionPoint = null;
                                 this.m_aEventSinkHelpers = null;
                                 break;
@@ -265,10 +247,10 @@ namespace DRAVINEX {
                 }
                 IMQSComEvents_SinkHelper helper = new IMQSComEvents_SinkHelper();
                 int cookie = 0;
-                this.m_ConnectionPoint.Advise(((object)(helper)), out cookie);
+                this.m_ConnectionPoint.Advise(helper, out cookie);
                 helper.m_dwCookie = cookie;
                 helper.m_OnRTChangeDelegate = handler;
-                this.m_aEventSinkHelpers.Add(((object)(helper)));
+                this.m_aEventSinkHelpers.Add(helper);
             }
             finally {
                 System.Threading.Monitor.Exit(this);
@@ -288,14 +270,14 @@ namespace DRAVINEX {
                     for (; (index < cnt); index = (index + 1)) {
                         IMQSComEvents_SinkHelper helper = ((IMQSComEvents_SinkHelper)(this.m_aEventSinkHelpers[index]));
                         if (((helper.m_OnRTChangeDelegate != null) 
-                                    && (helper.m_OnRTChangeDelegate.Equals(((object)(handler))) == true))) {
+                                    && helper.m_OnRTChangeDelegate.Equals(handler))) {
                             this.m_aEventSinkHelpers.RemoveAt(index);
                             this.m_ConnectionPoint.Unadvise(helper.m_dwCookie);
                             if ((cnt > 1)) {
                                 break;
                             }
                             else {
-                                System.Runtime.InteropServices.Marshal.ReleaseComObject(((object)(this.m_ConnectionPoint)));
+                                System.Runtime.InteropServices.Marshal.ReleaseComObject(this.m_ConnectionPoint);
                                 this.m_ConnectionPoint = null;
                                 this.m_aEventSinkHelpers = null;
                                 break;
@@ -321,10 +303,10 @@ namespace DRAVINEX {
                 }
                 IMQSComEvents_SinkHelper helper = new IMQSComEvents_SinkHelper();
                 int cookie = 0;
-                this.m_ConnectionPoint.Advise(((object)(helper)), out cookie);
+                this.m_ConnectionPoint.Advise(helper, out cookie);
                 helper.m_dwCookie = cookie;
                 helper.m_OnHistStartDelegate = handler;
-                this.m_aEventSinkHelpers.Add(((object)(helper)));
+                this.m_aEventSinkHelpers.Add(helper);
             }
             finally {
                 System.Threading.Monitor.Exit(this);
@@ -344,14 +326,14 @@ namespace DRAVINEX {
                     for (; (index < cnt); index = (index + 1)) {
                         IMQSComEvents_SinkHelper helper = ((IMQSComEvents_SinkHelper)(this.m_aEventSinkHelpers[index]));
                         if (((helper.m_OnHistStartDelegate != null) 
-                                    && (helper.m_OnHistStartDelegate.Equals(((object)(handler))) == true))) {
+                                    && helper.m_OnHistStartDelegate.Equals(handler))) {
                             this.m_aEventSinkHelpers.RemoveAt(index);
                             this.m_ConnectionPoint.Unadvise(helper.m_dwCookie);
                             if ((cnt > 1)) {
                                 break;
                             }
                             else {
-                                System.Runtime.InteropServices.Marshal.ReleaseComObject(((object)(this.m_ConnectionPoint)));
+                                System.Runtime.InteropServices.Marshal.ReleaseComObject(this.m_ConnectionPoint);
                                 this.m_ConnectionPoint = null;
                                 this.m_aEventSinkHelpers = null;
                                 break;
@@ -377,10 +359,10 @@ namespace DRAVINEX {
                 }
                 IMQSComEvents_SinkHelper helper = new IMQSComEvents_SinkHelper();
                 int cookie = 0;
-                this.m_ConnectionPoint.Advise(((object)(helper)), out cookie);
+                this.m_ConnectionPoint.Advise(helper, out cookie);
                 helper.m_dwCookie = cookie;
                 helper.m_OnHistQuoteDelegate = handler;
-                this.m_aEventSinkHelpers.Add(((object)(helper)));
+                this.m_aEventSinkHelpers.Add(helper);
             }
             finally {
                 System.Threading.Monitor.Exit(this);
@@ -400,14 +382,14 @@ namespace DRAVINEX {
                     for (; (index < cnt); index = (index + 1)) {
                         IMQSComEvents_SinkHelper helper = ((IMQSComEvents_SinkHelper)(this.m_aEventSinkHelpers[index]));
                         if (((helper.m_OnHistQuoteDelegate != null) 
-                                    && (helper.m_OnHistQuoteDelegate.Equals(((object)(handler))) == true))) {
+                                    && helper.m_OnHistQuoteDelegate.Equals(handler))) {
                             this.m_aEventSinkHelpers.RemoveAt(index);
                             this.m_ConnectionPoint.Unadvise(helper.m_dwCookie);
                             if ((cnt > 1)) {
                                 break;
                             }
                             else {
-                                System.Runtime.InteropServices.Marshal.ReleaseComObject(((object)(this.m_ConnectionPoint)));
+                                System.Runtime.InteropServices.Marshal.ReleaseComObject(this.m_ConnectionPoint);
                                 this.m_ConnectionPoint = null;
                                 this.m_aEventSinkHelpers = null;
                                 break;
@@ -432,10 +414,10 @@ namespace DRAVINEX {
                 }
                 IMQSComEvents_SinkHelper helper = new IMQSComEvents_SinkHelper();
                 int cookie = 0;
-                this.m_ConnectionPoint.Advise(((object)(helper)), out cookie);
+                this.m_ConnectionPoint.Advise(helper, out cookie);
                 helper.m_dwCookie = cookie;
                 helper.m_OnHistEndDelegate = handler;
-                this.m_aEventSinkHelpers.Add(((object)(helper)));
+                this.m_aEventSinkHelpers.Add(helper);
             }
             finally {
                 System.Threading.Monitor.Exit(this);
@@ -455,14 +437,14 @@ namespace DRAVINEX {
                     for (; (index < cnt); index = (index + 1)) {
                         IMQSComEvents_SinkHelper helper = ((IMQSComEvents_SinkHelper)(this.m_aEventSinkHelpers[index]));
                         if (((helper.m_OnHistEndDelegate != null) 
-                                    && (helper.m_OnHistEndDelegate.Equals(((object)(handler))) == true))) {
+                                    && helper.m_OnHistEndDelegate.Equals(handler))) {
                             this.m_aEventSinkHelpers.RemoveAt(index);
                             this.m_ConnectionPoint.Unadvise(helper.m_dwCookie);
                             if ((cnt > 1)) {
                                 break;
                             }
                             else {
-                                System.Runtime.InteropServices.Marshal.ReleaseComObject(((object)(this.m_ConnectionPoint)));
+                                System.Runtime.InteropServices.Marshal.ReleaseComObject(this.m_ConnectionPoint);
                                 this.m_ConnectionPoint = null;
                                 this.m_aEventSinkHelpers = null;
                                 break;
@@ -488,10 +470,10 @@ namespace DRAVINEX {
                 }
                 IMQSComEvents_SinkHelper helper = new IMQSComEvents_SinkHelper();
                 int cookie = 0;
-                this.m_ConnectionPoint.Advise(((object)(helper)), out cookie);
+                this.m_ConnectionPoint.Advise(helper, out cookie);
                 helper.m_dwCookie = cookie;
                 helper.m_OnErrorDelegate = handler;
-                this.m_aEventSinkHelpers.Add(((object)(helper)));
+                this.m_aEventSinkHelpers.Add(helper);
             }
             finally {
                 System.Threading.Monitor.Exit(this);
@@ -510,14 +492,14 @@ namespace DRAVINEX {
                     for (; (index < cnt); index = (index + 1)) {
                         IMQSComEvents_SinkHelper helper = ((IMQSComEvents_SinkHelper)(this.m_aEventSinkHelpers[index]));
                         if (((helper.m_OnErrorDelegate != null) 
-                                    && (helper.m_OnErrorDelegate.Equals(((object)(handler))) == true))) {
+                                    && helper.m_OnErrorDelegate.Equals(handler))) {
                             this.m_aEventSinkHelpers.RemoveAt(index);
                             this.m_ConnectionPoint.Unadvise(helper.m_dwCookie);
                             if ((cnt > 1)) {
                                 break;
                             }
                             else {
-                                System.Runtime.InteropServices.Marshal.ReleaseComObject(((object)(this.m_ConnectionPoint)));
+                                System.Runtime.InteropServices.Marshal.ReleaseComObject(this.m_ConnectionPoint);
                                 this.m_ConnectionPoint = null;
                                 this.m_aEventSinkHelpers = null;
                                 break;
@@ -543,10 +525,10 @@ namespace DRAVINEX {
                 }
                 IMQSComEvents_SinkHelper helper = new IMQSComEvents_SinkHelper();
                 int cookie = 0;
-                this.m_ConnectionPoint.Advise(((object)(helper)), out cookie);
+                this.m_ConnectionPoint.Advise(helper, out cookie);
                 helper.m_dwCookie = cookie;
                 helper.m_OnRTChangeAsStrDelegate = handler;
-                this.m_aEventSinkHelpers.Add(((object)(helper)));
+                this.m_aEventSinkHelpers.Add(helper);
             }
             finally {
                 System.Threading.Monitor.Exit(this);
@@ -566,14 +548,14 @@ namespace DRAVINEX {
                     for (; (index < cnt); index = (index + 1)) {
                         IMQSComEvents_SinkHelper helper = ((IMQSComEvents_SinkHelper)(this.m_aEventSinkHelpers[index]));
                         if (((helper.m_OnRTChangeAsStrDelegate != null) 
-                                    && (helper.m_OnRTChangeAsStrDelegate.Equals(((object)(handler))) == true))) {
+                                    && helper.m_OnRTChangeAsStrDelegate.Equals(handler))) {
                             this.m_aEventSinkHelpers.RemoveAt(index);
                             this.m_ConnectionPoint.Unadvise(helper.m_dwCookie);
                             if ((cnt > 1)) {
                                 break;
                             }
                             else {
-                                System.Runtime.InteropServices.Marshal.ReleaseComObject(((object)(this.m_ConnectionPoint)));
+                                System.Runtime.InteropServices.Marshal.ReleaseComObject(this.m_ConnectionPoint);
                                 this.m_ConnectionPoint = null;
                                 this.m_aEventSinkHelpers = null;
                                 break;
@@ -598,10 +580,10 @@ namespace DRAVINEX {
                 }
                 IMQSComEvents_SinkHelper helper = new IMQSComEvents_SinkHelper();
                 int cookie = 0;
-                this.m_ConnectionPoint.Advise(((object)(helper)), out cookie);
+                this.m_ConnectionPoint.Advise(helper, out cookie);
                 helper.m_dwCookie = cookie;
                 helper.m_OnHistQuoteAsStrDelegate = handler;
-                this.m_aEventSinkHelpers.Add(((object)(helper)));
+                this.m_aEventSinkHelpers.Add(helper);
             }
             finally {
                 System.Threading.Monitor.Exit(this);
@@ -621,14 +603,14 @@ namespace DRAVINEX {
                     for (; (index < cnt); index = (index + 1)) {
                         IMQSComEvents_SinkHelper helper = ((IMQSComEvents_SinkHelper)(this.m_aEventSinkHelpers[index]));
                         if (((helper.m_OnHistQuoteAsStrDelegate != null) 
-                                    && (helper.m_OnHistQuoteAsStrDelegate.Equals(((object)(handler))) == true))) {
+                                    && helper.m_OnHistQuoteAsStrDelegate.Equals(handler))) {
                             this.m_aEventSinkHelpers.RemoveAt(index);
                             this.m_ConnectionPoint.Unadvise(helper.m_dwCookie);
                             if ((cnt > 1)) {
                                 break;
                             }
                             else {
-                                System.Runtime.InteropServices.Marshal.ReleaseComObject(((object)(this.m_ConnectionPoint)));
+                                System.Runtime.InteropServices.Marshal.ReleaseComObject(this.m_ConnectionPoint);
                                 this.m_ConnectionPoint = null;
                                 this.m_aEventSinkHelpers = null;
                                 break;
@@ -654,10 +636,10 @@ namespace DRAVINEX {
                 }
                 IMQSComEvents_SinkHelper helper = new IMQSComEvents_SinkHelper();
                 int cookie = 0;
-                this.m_ConnectionPoint.Advise(((object)(helper)), out cookie);
+                this.m_ConnectionPoint.Advise(helper, out cookie);
                 helper.m_dwCookie = cookie;
                 helper.m_OnConnectDelegate = handler;
-                this.m_aEventSinkHelpers.Add(((object)(helper)));
+                this.m_aEventSinkHelpers.Add(helper);
             }
             finally {
                 System.Threading.Monitor.Exit(this);
@@ -677,14 +659,14 @@ namespace DRAVINEX {
                     for (; (index < cnt); index = (index + 1)) {
                         IMQSComEvents_SinkHelper helper = ((IMQSComEvents_SinkHelper)(this.m_aEventSinkHelpers[index]));
                         if (((helper.m_OnConnectDelegate != null) 
-                                    && (helper.m_OnConnectDelegate.Equals(((object)(handler))) == true))) {
+                                    && helper.m_OnConnectDelegate.Equals(handler))) {
                             this.m_aEventSinkHelpers.RemoveAt(index);
                             this.m_ConnectionPoint.Unadvise(helper.m_dwCookie);
                             if ((cnt > 1)) {
                                 break;
                             }
                             else {
-                                System.Runtime.InteropServices.Marshal.ReleaseComObject(((object)(this.m_ConnectionPoint)));
+                                System.Runtime.InteropServices.Marshal.ReleaseComObject(this.m_ConnectionPoint);
                                 this.m_ConnectionPoint = null;
                                 this.m_aEventSinkHelpers = null;
                                 break;
@@ -709,10 +691,10 @@ namespace DRAVINEX {
                 }
                 IMQSComEvents_SinkHelper helper = new IMQSComEvents_SinkHelper();
                 int cookie = 0;
-                this.m_ConnectionPoint.Advise(((object)(helper)), out cookie);
+                this.m_ConnectionPoint.Advise(helper, out cookie);
                 helper.m_dwCookie = cookie;
                 helper.m_OnDisconnectDelegate = handler;
-                this.m_aEventSinkHelpers.Add(((object)(helper)));
+                this.m_aEventSinkHelpers.Add(helper);
             }
             finally {
                 System.Threading.Monitor.Exit(this);
@@ -732,14 +714,14 @@ namespace DRAVINEX {
                     for (; (index < cnt); index = (index + 1)) {
                         IMQSComEvents_SinkHelper helper = ((IMQSComEvents_SinkHelper)(this.m_aEventSinkHelpers[index]));
                         if (((helper.m_OnDisconnectDelegate != null) 
-                                    && (helper.m_OnDisconnectDelegate.Equals(((object)(handler))) == true))) {
+                                    && helper.m_OnDisconnectDelegate.Equals(handler))) {
                             this.m_aEventSinkHelpers.RemoveAt(index);
                             this.m_ConnectionPoint.Unadvise(helper.m_dwCookie);
                             if ((cnt > 1)) {
                                 break;
                             }
                             else {
-                                System.Runtime.InteropServices.Marshal.ReleaseComObject(((object)(this.m_ConnectionPoint)));
+                                System.Runtime.InteropServices.Marshal.ReleaseComObject(this.m_ConnectionPoint);
                                 this.m_ConnectionPoint = null;
                                 this.m_aEventSinkHelpers = null;
                                 break;
@@ -764,10 +746,10 @@ namespace DRAVINEX {
                 }
                 IMQSComEvents_SinkHelper helper = new IMQSComEvents_SinkHelper();
                 int cookie = 0;
-                this.m_ConnectionPoint.Advise(((object)(helper)), out cookie);
+                this.m_ConnectionPoint.Advise(helper, out cookie);
                 helper.m_dwCookie = cookie;
                 helper.m_OnSymbPropertiesAsStrDelegate = handler;
-                this.m_aEventSinkHelpers.Add(((object)(helper)));
+                this.m_aEventSinkHelpers.Add(helper);
             }
             finally {
                 System.Threading.Monitor.Exit(this);
@@ -786,14 +768,14 @@ namespace DRAVINEX {
                     for (; (index < cnt); index = (index + 1)) {
                         IMQSComEvents_SinkHelper helper = ((IMQSComEvents_SinkHelper)(this.m_aEventSinkHelpers[index]));
                         if (((helper.m_OnSymbPropertiesAsStrDelegate != null) 
-                                    && (helper.m_OnSymbPropertiesAsStrDelegate.Equals(((object)(handler))) == true))) {
+                                    && helper.m_OnSymbPropertiesAsStrDelegate.Equals(handler))) {
                             this.m_aEventSinkHelpers.RemoveAt(index);
                             this.m_ConnectionPoint.Unadvise(helper.m_dwCookie);
                             if ((cnt > 1)) {
                                 break;
                             }
                             else {
-                                System.Runtime.InteropServices.Marshal.ReleaseComObject(((object)(this.m_ConnectionPoint)));
+                                System.Runtime.InteropServices.Marshal.ReleaseComObject(this.m_ConnectionPoint);
                                 this.m_ConnectionPoint = null;
                                 this.m_aEventSinkHelpers = null;
                                 break;
@@ -818,10 +800,10 @@ namespace DRAVINEX {
                 }
                 IMQSComEvents_SinkHelper helper = new IMQSComEvents_SinkHelper();
                 int cookie = 0;
-                this.m_ConnectionPoint.Advise(((object)(helper)), out cookie);
+                this.m_ConnectionPoint.Advise(helper, out cookie);
                 helper.m_dwCookie = cookie;
                 helper.m_OnAskChangeDelegate = handler;
-                this.m_aEventSinkHelpers.Add(((object)(helper)));
+                this.m_aEventSinkHelpers.Add(helper);
             }
             finally {
                 System.Threading.Monitor.Exit(this);
@@ -841,14 +823,14 @@ namespace DRAVINEX {
                     for (; (index < cnt); index = (index + 1)) {
                         IMQSComEvents_SinkHelper helper = ((IMQSComEvents_SinkHelper)(this.m_aEventSinkHelpers[index]));
                         if (((helper.m_OnAskChangeDelegate != null) 
-                                    && (helper.m_OnAskChangeDelegate.Equals(((object)(handler))) == true))) {
+                                    && helper.m_OnAskChangeDelegate.Equals(handler))) {
                             this.m_aEventSinkHelpers.RemoveAt(index);
                             this.m_ConnectionPoint.Unadvise(helper.m_dwCookie);
                             if ((cnt > 1)) {
                                 break;
                             }
                             else {
-                                System.Runtime.InteropServices.Marshal.ReleaseComObject(((object)(this.m_ConnectionPoint)));
+                                System.Runtime.InteropServices.Marshal.ReleaseComObject(this.m_ConnectionPoint);
                                 this.m_ConnectionPoint = null;
                                 this.m_aEventSinkHelpers = null;
                                 break;
@@ -873,10 +855,10 @@ namespace DRAVINEX {
                 }
                 IMQSComEvents_SinkHelper helper = new IMQSComEvents_SinkHelper();
                 int cookie = 0;
-                this.m_ConnectionPoint.Advise(((object)(helper)), out cookie);
+                this.m_ConnectionPoint.Advise(helper, out cookie);
                 helper.m_dwCookie = cookie;
                 helper.m_OnAskChangeAsStrDelegate = handler;
-                this.m_aEventSinkHelpers.Add(((object)(helper)));
+                this.m_aEventSinkHelpers.Add(helper);
             }
             finally {
                 System.Threading.Monitor.Exit(this);
@@ -896,14 +878,14 @@ namespace DRAVINEX {
                     for (; (index < cnt); index = (index + 1)) {
                         IMQSComEvents_SinkHelper helper = ((IMQSComEvents_SinkHelper)(this.m_aEventSinkHelpers[index]));
                         if (((helper.m_OnAskChangeAsStrDelegate != null) 
-                                    && (helper.m_OnAskChangeAsStrDelegate.Equals(((object)(handler))) == true))) {
+                                    && helper.m_OnAskChangeAsStrDelegate.Equals(handler))) {
                             this.m_aEventSinkHelpers.RemoveAt(index);
                             this.m_ConnectionPoint.Unadvise(helper.m_dwCookie);
                             if ((cnt > 1)) {
                                 break;
                             }
                             else {
-                                System.Runtime.InteropServices.Marshal.ReleaseComObject(((object)(this.m_ConnectionPoint)));
+                                System.Runtime.InteropServices.Marshal.ReleaseComObject(this.m_ConnectionPoint);
                                 this.m_ConnectionPoint = null;
                                 this.m_aEventSinkHelpers = null;
                                 break;
@@ -928,10 +910,10 @@ namespace DRAVINEX {
                 }
                 IMQSComEvents_SinkHelper helper = new IMQSComEvents_SinkHelper();
                 int cookie = 0;
-                this.m_ConnectionPoint.Advise(((object)(helper)), out cookie);
+                this.m_ConnectionPoint.Advise(helper, out cookie);
                 helper.m_dwCookie = cookie;
                 helper.m_OnBidChangeDelegate = handler;
-                this.m_aEventSinkHelpers.Add(((object)(helper)));
+                this.m_aEventSinkHelpers.Add(helper);
             }
             finally {
                 System.Threading.Monitor.Exit(this);
@@ -951,14 +933,14 @@ namespace DRAVINEX {
                     for (; (index < cnt); index = (index + 1)) {
                         IMQSComEvents_SinkHelper helper = ((IMQSComEvents_SinkHelper)(this.m_aEventSinkHelpers[index]));
                         if (((helper.m_OnBidChangeDelegate != null) 
-                                    && (helper.m_OnBidChangeDelegate.Equals(((object)(handler))) == true))) {
+                                    && helper.m_OnBidChangeDelegate.Equals(handler))) {
                             this.m_aEventSinkHelpers.RemoveAt(index);
                             this.m_ConnectionPoint.Unadvise(helper.m_dwCookie);
                             if ((cnt > 1)) {
                                 break;
                             }
                             else {
-                                System.Runtime.InteropServices.Marshal.ReleaseComObject(((object)(this.m_ConnectionPoint)));
+                                System.Runtime.InteropServices.Marshal.ReleaseComObject(this.m_ConnectionPoint);
                                 this.m_ConnectionPoint = null;
                                 this.m_aEventSinkHelpers = null;
                                 break;
@@ -983,10 +965,10 @@ namespace DRAVINEX {
                 }
                 IMQSComEvents_SinkHelper helper = new IMQSComEvents_SinkHelper();
                 int cookie = 0;
-                this.m_ConnectionPoint.Advise(((object)(helper)), out cookie);
+                this.m_ConnectionPoint.Advise(helper, out cookie);
                 helper.m_dwCookie = cookie;
                 helper.m_OnBidChangeAsStrDelegate = handler;
-                this.m_aEventSinkHelpers.Add(((object)(helper)));
+                this.m_aEventSinkHelpers.Add(helper);
             }
             finally {
                 System.Threading.Monitor.Exit(this);
@@ -1006,14 +988,14 @@ namespace DRAVINEX {
                     for (; (index < cnt); index = (index + 1)) {
                         IMQSComEvents_SinkHelper helper = ((IMQSComEvents_SinkHelper)(this.m_aEventSinkHelpers[index]));
                         if (((helper.m_OnBidChangeAsStrDelegate != null) 
-                                    && (helper.m_OnBidChangeAsStrDelegate.Equals(((object)(handler))) == true))) {
+                                    && helper.m_OnBidChangeAsStrDelegate.Equals(handler))) {
                             this.m_aEventSinkHelpers.RemoveAt(index);
                             this.m_ConnectionPoint.Unadvise(helper.m_dwCookie);
                             if ((cnt > 1)) {
                                 break;
                             }
                             else {
-                                System.Runtime.InteropServices.Marshal.ReleaseComObject(((object)(this.m_ConnectionPoint)));
+                                System.Runtime.InteropServices.Marshal.ReleaseComObject(this.m_ConnectionPoint);
                                 this.m_ConnectionPoint = null;
                                 this.m_aEventSinkHelpers = null;
                                 break;

@@ -33,27 +33,9 @@ namespace DRAVINEX
             System.Runtime.InteropServices.ComTypes.IConnectionPoint ppCP = null;
             // The interface ID of the event interface whose connection point is requested. Advise
             // only works for sinks that implement that interface.
-            Guid riid = new Guid(new byte[16]
-            {
-                59,
-                184,
-                183,
-                88,
-                219,
-                133,
-                22,
-                72,
-                147,
-                171,
-                228,
-                56,
-                107,
-                230,
-                220,
-                254
-            });
+            Guid riid = typeof(IPh2DRAVINEXEvents).GUID;
             m_ConnectionPointContainer.FindConnectionPoint(ref riid, out ppCP);
-            m_ConnectionPoint = (System.Runtime.InteropServices.ComTypes.IConnectionPoint)ppCP;
+            m_ConnectionPoint = ppCP;
             // A new list is needed because the last remove sets the field to null.
             m_aEventSinkHelpers = new ArrayList();
         }
@@ -78,14 +60,14 @@ namespace DRAVINEX
                     int pdwCookie = 0;
                     // If Advise throws, the sink is never stored or added to the list, and the
                     // finally block still releases the lock.
-                    this.m_ConnectionPoint.Advise((object)pUnkSink, out pdwCookie);
+                    this.m_ConnectionPoint.Advise(pUnkSink, out pdwCookie);
                     // The cookie is kept so that remove can pass it to Unadvise for this exact
                     // sink.
                     pUnkSink.m_dwCookie = pdwCookie;
                     // A sink carries only this one delegate. Its other delegate fields stay null,
                     // so removes for other events skip it.
                     pUnkSink.m_OnConnectDelegate = value;
-                    this.m_aEventSinkHelpers.Add((object)pUnkSink);
+                    this.m_aEventSinkHelpers.Add(pUnkSink);
                 }
                 finally
                 {
@@ -113,7 +95,7 @@ namespace DRAVINEX
                         // The null check skips sinks created for other events. Delegate Equals
                         // compares target and method, so a new delegate wrapping the same method
                         // still matches.
-                        if (eventSinkHelper.m_OnConnectDelegate != null && ((object)eventSinkHelper.m_OnConnectDelegate).Equals((object)value))
+                        if (eventSinkHelper.m_OnConnectDelegate != null && eventSinkHelper.m_OnConnectDelegate.Equals(value))
                         {
                             this.m_aEventSinkHelpers.RemoveAt(index);
                             this.m_ConnectionPoint.Unadvise(eventSinkHelper.m_dwCookie);
@@ -123,9 +105,9 @@ namespace DRAVINEX
                             // This was the last sink. The connection point is released and both
                             // fields are set to null, so the next add on any event runs Init
                             // again.
-                            Marshal.ReleaseComObject((object)this.m_ConnectionPoint);
-                            this.m_ConnectionPoint = (System.Runtime.InteropServices.ComTypes.IConnectionPoint)null;
-                            this.m_aEventSinkHelpers = (ArrayList)null;
+                            Marshal.ReleaseComObject(this.m_ConnectionPoint);
+                            this.m_ConnectionPoint = null;
+                            this.m_aEventSinkHelpers = null;
                             break;
                         }
                         ++index;
@@ -154,10 +136,10 @@ namespace DRAVINEX
                         Init();
                     IPh2DRAVINEXEvents_SinkHelper pUnkSink = new IPh2DRAVINEXEvents_SinkHelper();
                     int pdwCookie = 0;
-                    this.m_ConnectionPoint.Advise((object)pUnkSink, out pdwCookie);
+                    this.m_ConnectionPoint.Advise(pUnkSink, out pdwCookie);
                     pUnkSink.m_dwCookie = pdwCookie;
                     pUnkSink.m_OnDisconnectDelegate = value;
-                    this.m_aEventSinkHelpers.Add((object)pUnkSink);
+                    this.m_aEventSinkHelpers.Add(pUnkSink);
                 }
                 finally
                 {
@@ -178,15 +160,15 @@ namespace DRAVINEX
                     do
                     {
                         IPh2DRAVINEXEvents_SinkHelper eventSinkHelper = (IPh2DRAVINEXEvents_SinkHelper)this.m_aEventSinkHelpers[index];
-                        if (eventSinkHelper.m_OnDisconnectDelegate != null && ((object)eventSinkHelper.m_OnDisconnectDelegate).Equals((object)value))
+                        if (eventSinkHelper.m_OnDisconnectDelegate != null && eventSinkHelper.m_OnDisconnectDelegate.Equals(value))
                         {
                             this.m_aEventSinkHelpers.RemoveAt(index);
                             this.m_ConnectionPoint.Unadvise(eventSinkHelper.m_dwCookie);
                             if (count > 1)
                                 break;
-                            Marshal.ReleaseComObject((object)this.m_ConnectionPoint);
-                            this.m_ConnectionPoint = (System.Runtime.InteropServices.ComTypes.IConnectionPoint)null;
-                            this.m_aEventSinkHelpers = (ArrayList)null;
+                            Marshal.ReleaseComObject(this.m_ConnectionPoint);
+                            this.m_ConnectionPoint = null;
+                            this.m_aEventSinkHelpers = null;
                             break;
                         }
                         ++index;
@@ -214,10 +196,10 @@ namespace DRAVINEX
                         Init();
                     IPh2DRAVINEXEvents_SinkHelper pUnkSink = new IPh2DRAVINEXEvents_SinkHelper();
                     int pdwCookie = 0;
-                    this.m_ConnectionPoint.Advise((object)pUnkSink, out pdwCookie);
+                    this.m_ConnectionPoint.Advise(pUnkSink, out pdwCookie);
                     pUnkSink.m_dwCookie = pdwCookie;
                     pUnkSink.m_OnGetInstrumentsDelegate = value;
-                    this.m_aEventSinkHelpers.Add((object)pUnkSink);
+                    this.m_aEventSinkHelpers.Add(pUnkSink);
                 }
                 finally
                 {
@@ -238,15 +220,15 @@ namespace DRAVINEX
                     do
                     {
                         IPh2DRAVINEXEvents_SinkHelper eventSinkHelper = (IPh2DRAVINEXEvents_SinkHelper)this.m_aEventSinkHelpers[index];
-                        if (eventSinkHelper.m_OnGetInstrumentsDelegate != null && ((object)eventSinkHelper.m_OnGetInstrumentsDelegate).Equals((object)value))
+                        if (eventSinkHelper.m_OnGetInstrumentsDelegate != null && eventSinkHelper.m_OnGetInstrumentsDelegate.Equals(value))
                         {
                             this.m_aEventSinkHelpers.RemoveAt(index);
                             this.m_ConnectionPoint.Unadvise(eventSinkHelper.m_dwCookie);
                             if (count > 1)
                                 break;
-                            Marshal.ReleaseComObject((object)this.m_ConnectionPoint);
-                            this.m_ConnectionPoint = (System.Runtime.InteropServices.ComTypes.IConnectionPoint)null;
-                            this.m_aEventSinkHelpers = (ArrayList)null;
+                            Marshal.ReleaseComObject(this.m_ConnectionPoint);
+                            this.m_ConnectionPoint = null;
+                            this.m_aEventSinkHelpers = null;
                             break;
                         }
                         ++index;
@@ -275,10 +257,10 @@ namespace DRAVINEX
                         Init();
                     IPh2DRAVINEXEvents_SinkHelper pUnkSink = new IPh2DRAVINEXEvents_SinkHelper();
                     int pdwCookie = 0;
-                    this.m_ConnectionPoint.Advise((object)pUnkSink, out pdwCookie);
+                    this.m_ConnectionPoint.Advise(pUnkSink, out pdwCookie);
                     pUnkSink.m_dwCookie = pdwCookie;
                     pUnkSink.m_OnAdviseInstrumentDelegate = value;
-                    this.m_aEventSinkHelpers.Add((object)pUnkSink);
+                    this.m_aEventSinkHelpers.Add(pUnkSink);
                 }
                 finally
                 {
@@ -299,15 +281,15 @@ namespace DRAVINEX
                     do
                     {
                         IPh2DRAVINEXEvents_SinkHelper eventSinkHelper = (IPh2DRAVINEXEvents_SinkHelper)this.m_aEventSinkHelpers[index];
-                        if (eventSinkHelper.m_OnAdviseInstrumentDelegate != null && ((object)eventSinkHelper.m_OnAdviseInstrumentDelegate).Equals((object)value))
+                        if (eventSinkHelper.m_OnAdviseInstrumentDelegate != null && eventSinkHelper.m_OnAdviseInstrumentDelegate.Equals(value))
                         {
                             this.m_aEventSinkHelpers.RemoveAt(index);
                             this.m_ConnectionPoint.Unadvise(eventSinkHelper.m_dwCookie);
                             if (count > 1)
                                 break;
-                            Marshal.ReleaseComObject((object)this.m_ConnectionPoint);
-                            this.m_ConnectionPoint = (System.Runtime.InteropServices.ComTypes.IConnectionPoint)null;
-                            this.m_aEventSinkHelpers = (ArrayList)null;
+                            Marshal.ReleaseComObject(this.m_ConnectionPoint);
+                            this.m_ConnectionPoint = null;
+                            this.m_aEventSinkHelpers = null;
                             break;
                         }
                         ++index;
@@ -336,10 +318,10 @@ namespace DRAVINEX
                         Init();
                     IPh2DRAVINEXEvents_SinkHelper pUnkSink = new IPh2DRAVINEXEvents_SinkHelper();
                     int pdwCookie = 0;
-                    this.m_ConnectionPoint.Advise((object)pUnkSink, out pdwCookie);
+                    this.m_ConnectionPoint.Advise(pUnkSink, out pdwCookie);
                     pUnkSink.m_dwCookie = pdwCookie;
                     pUnkSink.m_OnUnadviseInstrumentDelegate = value;
-                    this.m_aEventSinkHelpers.Add((object)pUnkSink);
+                    this.m_aEventSinkHelpers.Add(pUnkSink);
                 }
                 finally
                 {
@@ -360,15 +342,15 @@ namespace DRAVINEX
                     do
                     {
                         IPh2DRAVINEXEvents_SinkHelper eventSinkHelper = (IPh2DRAVINEXEvents_SinkHelper)this.m_aEventSinkHelpers[index];
-                        if (eventSinkHelper.m_OnUnadviseInstrumentDelegate != null && ((object)eventSinkHelper.m_OnUnadviseInstrumentDelegate).Equals((object)value))
+                        if (eventSinkHelper.m_OnUnadviseInstrumentDelegate != null && eventSinkHelper.m_OnUnadviseInstrumentDelegate.Equals(value))
                         {
                             this.m_aEventSinkHelpers.RemoveAt(index);
                             this.m_ConnectionPoint.Unadvise(eventSinkHelper.m_dwCookie);
                             if (count > 1)
                                 break;
-                            Marshal.ReleaseComObject((object)this.m_ConnectionPoint);
-                            this.m_ConnectionPoint = (System.Runtime.InteropServices.ComTypes.IConnectionPoint)null;
-                            this.m_aEventSinkHelpers = (ArrayList)null;
+                            Marshal.ReleaseComObject(this.m_ConnectionPoint);
+                            this.m_ConnectionPoint = null;
+                            this.m_aEventSinkHelpers = null;
                             break;
                         }
                         ++index;
@@ -396,10 +378,10 @@ namespace DRAVINEX
                         Init();
                     IPh2DRAVINEXEvents_SinkHelper pUnkSink = new IPh2DRAVINEXEvents_SinkHelper();
                     int pdwCookie = 0;
-                    this.m_ConnectionPoint.Advise((object)pUnkSink, out pdwCookie);
+                    this.m_ConnectionPoint.Advise(pUnkSink, out pdwCookie);
                     pUnkSink.m_dwCookie = pdwCookie;
                     pUnkSink.m_OnGetSymbolpropsDelegate = value;
-                    this.m_aEventSinkHelpers.Add((object)pUnkSink);
+                    this.m_aEventSinkHelpers.Add(pUnkSink);
                 }
                 finally
                 {
@@ -420,15 +402,15 @@ namespace DRAVINEX
                     do
                     {
                         IPh2DRAVINEXEvents_SinkHelper eventSinkHelper = (IPh2DRAVINEXEvents_SinkHelper)this.m_aEventSinkHelpers[index];
-                        if (eventSinkHelper.m_OnGetSymbolpropsDelegate != null && ((object)eventSinkHelper.m_OnGetSymbolpropsDelegate).Equals((object)value))
+                        if (eventSinkHelper.m_OnGetSymbolpropsDelegate != null && eventSinkHelper.m_OnGetSymbolpropsDelegate.Equals(value))
                         {
                             this.m_aEventSinkHelpers.RemoveAt(index);
                             this.m_ConnectionPoint.Unadvise(eventSinkHelper.m_dwCookie);
                             if (count > 1)
                                 break;
-                            Marshal.ReleaseComObject((object)this.m_ConnectionPoint);
-                            this.m_ConnectionPoint = (System.Runtime.InteropServices.ComTypes.IConnectionPoint)null;
-                            this.m_aEventSinkHelpers = (ArrayList)null;
+                            Marshal.ReleaseComObject(this.m_ConnectionPoint);
+                            this.m_ConnectionPoint = null;
+                            this.m_aEventSinkHelpers = null;
                             break;
                         }
                         ++index;
@@ -456,7 +438,7 @@ namespace DRAVINEX
             typeof(IPh2DRAVINEXEvents_EventProvider).GetMethod("Finalize", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(this, null);
             // Finalize has already been run by hand, so this keeps the garbage collector from
             // running it a second time.
-            GC.SuppressFinalize((object)this);
+            GC.SuppressFinalize(this);
         }
     }
 }
