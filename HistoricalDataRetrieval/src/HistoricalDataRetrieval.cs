@@ -409,12 +409,12 @@ public class HistoricalDataRetrieval : IService, IDisposable, IBarDataRetrieval
             DateTime now = DateTime.UtcNow;
             // Whole seconds since 1970-01-01, ignoring DateTimeKind. For example, a start of
             // 2000-01-01 gives 946684800.
-            TimeSpan idf = startDate - new DateTime(1970, 1, 1, 0, 0, 0);
+            TimeSpan tsStart = startDate - new DateTime(1970, 1, 1, 0, 0, 0);
             // The end of the range is endDate, or the current UTC time when no end date is given.
-            TimeSpan idt = (endDate == DateTime.MinValue ? now : endDate) - new DateTime(1970, 1, 1, 0, 0, 0);
+            TimeSpan tsEnd = (endDate == DateTime.MinValue ? now : endDate) - new DateTime(1970, 1, 1, 0, 0, 0);
             // The stored server id text must fit in Int16, or Convert throws OverflowException.
             // The frequency goes as the compression, the bar length in minutes.
-            DRAVINEXCom.GetHistByPeriod( Convert.ToInt16(Symb2ID[symbol.ToString().ToUpper()].ToString()), Convert.ToInt64(idf.TotalSeconds), Convert.ToInt64(idt.TotalSeconds),frequency);
+            DRAVINEXCom.GetHistByPeriod( Convert.ToInt16(Symb2ID[symbol.ToString().ToUpper()].ToString()), Convert.ToInt64(tsStart.TotalSeconds), Convert.ToInt64(tsEnd.TotalSeconds),frequency);
         }
         else
         {

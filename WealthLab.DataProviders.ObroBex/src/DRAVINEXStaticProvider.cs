@@ -44,12 +44,12 @@ namespace WealthLab.DataProviders.ObroBex
 			DRAVINEXComStatic.OnHistEnd += new IMQSComEvents_OnHistEndEventHandler(DRAVINEXComStatic_OnHistEnd);
 		}
 
-		public bool isDRAVINEX1 = false;
+		public bool isDRAVINEXRunning = false;
 		void CheckDRAVINEX() {
 			if(System.Diagnostics.Process.GetProcessesByName("ObroBex").Length > 0) {
-				isDRAVINEX1 = true;
+				isDRAVINEXRunning = true;
 			} else {
-				isDRAVINEX1 = false;
+				isDRAVINEXRunning = false;
 			}
 		}
 		

@@ -46,12 +46,12 @@ namespace WealthLab.DataProviders.ObroBex
 		}
 
 		#region Checks
-        public bool isDRAVINEX1 = false;
+        public bool isDRAVINEXRunning = false;
         void CheckDRAVINEX() {
             if(System.Diagnostics.Process.GetProcessesByName("ObroBex").Length > 0) {
-                isDRAVINEX1 = true;
+                isDRAVINEXRunning = true;
             } else {
-                isDRAVINEX1 = false;
+                isDRAVINEXRunning = false;
             }
         }
 		#endregion

@@ -333,7 +333,7 @@ public class ZalreVia : IService, IDisposable, ITickRetrieval
             string[] tick = RTStr.Split(';');
 
             string tickSymbol = tick[0].Replace("<SI>", "");
-            string tickKomat = tick[10].Replace("</SI>", "");
+            string tickSize = tick[10].Replace("</SI>", "");
 
             // When field 1 is "1", fields 6 to 9 are each sent as a separate trade tick with the
             // same time. Only the last tick carries the size; the first three have size 0.
@@ -352,7 +352,7 @@ public class ZalreVia : IService, IDisposable, ITickRetrieval
                     tdFormat.price = Convert.ToDouble(tick[x + 6], CultureInfo.InvariantCulture);
 
                     if (x == 3)
-                        tdFormat.size = Convert.ToUInt64(tickKomat);
+                        tdFormat.size = Convert.ToUInt64(tickSize);
                     else
                         tdFormat.size = 0;
 
@@ -368,7 +368,7 @@ public class ZalreVia : IService, IDisposable, ITickRetrieval
                 TickData tdFormat = new TickData();
                 tdFormat.time = conv_Timestamp2Date(Convert.ToInt64(tick[5]));
                 tdFormat.price = Convert.ToDouble(tick[9], CultureInfo.InvariantCulture);
-                tdFormat.size = Convert.ToUInt64(tickKomat);
+                tdFormat.size = Convert.ToUInt64(tickSize);
                 tdFormat.tickType = TickType.Trade;
                 symbolTickFormat.symbol = symbolsMap[tickSymbol];
                 symbolTickFormat.tick = tdFormat;
