@@ -470,8 +470,7 @@ public class HistoricalDataRetrieval : IService, IDisposable, IBarDataRetrieval
             // The timestamp is seconds since 1970-01-01. For example, 946684800 gives 2000-01-01
             // 00:00 with Kind Unspecified.
             DateTime epoch = new DateTime(1970, 1, 1, 0, 0, 0, 0);
-            epoch = epoch.AddSeconds(Timestamp);
-            return epoch;
+            return epoch.AddSeconds(Timestamp);
         }
         catch
         {

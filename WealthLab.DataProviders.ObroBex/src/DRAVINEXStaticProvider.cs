@@ -80,8 +80,7 @@ namespace WealthLab.DataProviders.ObroBex
 			try
 			{
 				System.DateTime orgTime =  new System.DateTime(1970, 1, 1, 0, 0, 0, 0);
-				System.DateTime convTime = orgTime.AddSeconds(Timestamp);
-				return convTime;
+				return orgTime.AddSeconds(Timestamp);
 			}
 			catch 
 			{
@@ -145,7 +144,7 @@ namespace WealthLab.DataProviders.ObroBex
 			    TimeSpan tsEnd = endDate - new DateTime(1970, 1, 1, 0, 0, 0);
                 // The symbol must already be a key in Symb2ID, in upper case. A missing key
                 // returns null and ToString throws. An id above 32767 fails Convert.ToInt16.
-                DRAVINEXComStatic.GetHistByPeriod(Convert.ToInt16(Symb2ID[symbol].ToString()),Convert.ToInt64(tsStart.TotalSeconds),(Int64)Convert.ToInt64(tsEnd.TotalSeconds),1);
+                DRAVINEXComStatic.GetHistByPeriod(Convert.ToInt16(Symb2ID[symbol].ToString()),Convert.ToInt64(tsStart.TotalSeconds),Convert.ToInt64(tsEnd.TotalSeconds),1);
             }
             else{ // Request by last bars
                 DRAVINEXComStatic.GetHistByLast(Convert.ToInt16(Symb2ID[symbol].ToString()),maxBars,1);
@@ -187,7 +186,7 @@ namespace WealthLab.DataProviders.ObroBex
 		{
 			string s = HiStr.Replace("|","");
 			string[] SplitArr = s.Split(new char[] { ';' });
-			_HBars.Add(conv_Timestamp2Date(Convert.ToInt64(SplitArr[2])),Convert.ToDouble(SplitArr[3],CultureInfo.InvariantCulture),Convert.ToDouble(SplitArr[4],CultureInfo.InvariantCulture),Convert.ToDouble(SplitArr[5],CultureInfo.InvariantCulture),Convert.ToDouble(SplitArr[6],CultureInfo.InvariantCulture),(double)Convert.ToUInt64(SplitArr[7]));
+			_HBars.Add(conv_Timestamp2Date(Convert.ToInt64(SplitArr[2])),Convert.ToDouble(SplitArr[3],CultureInfo.InvariantCulture),Convert.ToDouble(SplitArr[4],CultureInfo.InvariantCulture),Convert.ToDouble(SplitArr[5],CultureInfo.InvariantCulture),Convert.ToDouble(SplitArr[6],CultureInfo.InvariantCulture),Convert.ToUInt64(SplitArr[7]));
         }
 
 		/// <summary>

@@ -76,8 +76,7 @@ namespace WealthLab.DataProviders.ObroBex
             // Timestamp is number of seconds since 01.01.1970 00:00:00
             try {
                 System.DateTime orgTime = new System.DateTime(1970, 1, 1, 0, 0, 0, 0);
-                System.DateTime convTime = orgTime.AddSeconds(Timestamp);
-                return convTime;
+                return orgTime.AddSeconds(Timestamp);
             }
             catch {
                 throw new DRAVINEXException("Error in DateTime conversion!");

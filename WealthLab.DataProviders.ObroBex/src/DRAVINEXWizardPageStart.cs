@@ -43,8 +43,7 @@ namespace WealthLab.DataProviders.ObroBex
         {
             try
             {
-                string strTemp = SymbID;
-                string[] strSplit = strTemp.Split(';');
+                string[] strSplit = SymbID.Split(';');
 
                 // Only the first ';' field counts; "END" in any case closes the "WL5-Symbols"
                 // connection and is not listed.

@@ -267,8 +267,7 @@ public class ZalreVia : IService, IDisposable, ITickRetrieval
         try
         {
             DateTime result = new DateTime(1970, 1, 1, 0, 0, 0, 0);
-            result = result.AddSeconds(Timestamp);
-            return result;
+            return result.AddSeconds(Timestamp);
         }
         catch (Exception)
         {
